@@ -523,12 +523,11 @@ namespace MileLio.Imprimibles
 
         void PrintFacturaContent(Graphics graphics)
         {
-            // Item rows start at a fixed 48 mm that does not add TopMargin, while the header and
-            // totals do, so a nonzero TopMargin moves those but leaves the item grid in place.
-            const int posY = 48;
+            // Item rows start 48 mm below TopMargin, as the header and totals add TopMargin.
+            int posY = (int)TopMargin + 48;
             // Rows are spaced by FontHeight truncated to whole millimetres, measured from the 9 pt
             // font while lines print in 8 pt. For example, a height of 3.9 mm becomes 3 mm, so row
-            // 5 sits at 48 + 15 = 63 mm. Nothing limits the count, so enough lines run down into
+            // 5 sits at TopMargin + 48 + 15 mm. Nothing limits the count, so enough lines run down into
             // the totals block that starts at TopMargin + 115.
             for (int i = 0; i < Factura.LineasReales.Count; i++)
             {
@@ -943,10 +942,10 @@ namespace MileLio.Imprimibles
 
         void PrintRemitoContent(Graphics graphics)
         {
-            const int posY = 48;
+            int posY = (int)TopMargin + 48;
             // Each pass calls Count() and ElementAt(i) on Lineas, so a sequence that is not a list
-            // is walked again on every row. Row placement is the same as for invoice lines: 48 mm
-            // plus i times the truncated font height.
+            // is walked again on every row. Row placement is the same as for invoice lines:
+            // TopMargin plus 48 mm plus i times the truncated font height.
             for (int i = 0; i < Remito.Lineas.Count(); i++)
             {
                 IRemitoLinea remitoLinea = Remito.Lineas.ElementAt(i);
