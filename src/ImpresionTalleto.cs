@@ -23,6 +23,8 @@ namespace MileLio.Imprimibles
 
         PrintDocument PrintDocument;
         float FontHeight;
+        // The line that starts the next page's item rows.
+        int LineaSiguiente;
 
         RectangleF _RectamgleRUT;
         RectangleF _RectamgleCFinal;
@@ -244,6 +246,7 @@ namespace MileLio.Imprimibles
             Factura = factura;
             TextoVia = textoVia;
             NumeroVia = numeroVia;
+            LineaSiguiente = 0;
             // All text uses the "Draft Condensed" face. If that name is not installed on the
             // machine, System.Drawing substitutes another face, which changes glyph widths and the
             // spacing of the rows.
@@ -278,7 +281,10 @@ namespace MileLio.Imprimibles
             FontHeight = PrintFont9.GetHeight(e.Graphics);
             PirntFacturaHeader(e.Graphics);
             PrintFacturaContent(e.Graphics);
-            PrintFacturaFooter(e.Graphics);
+            // Lines that did not fit go on the next page; the totals close the last one.
+            e.HasMorePages = LineaSiguiente < Factura.LineasReales.Count;
+            if (!e.HasMorePages)
+                PrintFacturaFooter(e.Graphics);
         }
 
         void PirntFacturaHeader(Graphics graphics)
@@ -523,14 +529,18 @@ namespace MileLio.Imprimibles
 
         void PrintFacturaContent(Graphics graphics)
         {
-            // Item rows start 48 mm below TopMargin, as the header and totals add TopMargin.
-            int posY = (int)TopMargin + 48;
+            // Item rows start 48 mm below TopMargin, as the header and totals add TopMargin. posY
+            // is shifted so that the page's first line, LineaSiguiente, takes the first row.
+            int posY = (int)TopMargin + 48 - LineaSiguiente * (int)FontHeight;
             // Rows are spaced by FontHeight truncated to whole millimetres, measured from the 9 pt
-            // font while lines print in 8 pt. For example, a height of 3.9 mm becomes 3 mm, so row
-            // 5 sits at TopMargin + 48 + 15 mm. Nothing limits the count, so enough lines run down into
-            // the totals block that starts at TopMargin + 115.
-            for (int i = 0; i < Factura.LineasReales.Count; i++)
+            // font while lines print in 8 pt. For example, a height of 3.9 mm becomes 3 mm, so the
+            // page's row 5 sits at TopMargin + 48 + 15 mm. A row that would run past TopMargin +
+            // 107, where the discount line and the totals begin, goes on the next page.
+            for (int i = LineaSiguiente; i < Factura.LineasReales.Count; i++)
             {
+                if (posY + (i + 1) * (int)FontHeight > (int)TopMargin + 107)
+                    break;
+                LineaSiguiente = i + 1;
                 IFacturaLinea linea = Factura.LineasReales[i];
 
                 // Cantidad
@@ -758,6 +768,7 @@ namespace MileLio.Imprimibles
             Remito = remito;
             TextoVia = textoVia;
             NumeroVia = numeroVia;
+            LineaSiguiente = 0;
 
             PrintFont8 = new Font(DRAFT_CONDENSED_TYPE, 8, System.Drawing.FontStyle.Regular);
             PrintFont9 = new Font(DRAFT_CONDENSED_TYPE, 9, System.Drawing.FontStyle.Regular);
@@ -780,7 +791,9 @@ namespace MileLio.Imprimibles
             FontHeight = PrintFont9.GetHeight(e.Graphics);
             PirntRemitoHeader(e.Graphics);
             PrintRemitoContent(e.Graphics);
-            PrintRemitoFooter(e.Graphics);
+            e.HasMorePages = LineaSiguiente < Remito.Lineas.Count();
+            if (!e.HasMorePages)
+                PrintRemitoFooter(e.Graphics);
         }
 
         void PirntRemitoHeader(Graphics graphics)
@@ -942,12 +955,16 @@ namespace MileLio.Imprimibles
 
         void PrintRemitoContent(Graphics graphics)
         {
-            int posY = (int)TopMargin + 48;
+            int posY = (int)TopMargin + 48 - LineaSiguiente * (int)FontHeight;
             // Each pass calls Count() and ElementAt(i) on Lineas, so a sequence that is not a list
-            // is walked again on every row. Row placement is the same as for invoice lines:
-            // TopMargin plus 48 mm plus i times the truncated font height.
-            for (int i = 0; i < Remito.Lineas.Count(); i++)
+            // is walked again on every row. Row placement and the page break are the same as for
+            // invoice lines: TopMargin plus 48 mm plus the page's row times the truncated font
+            // height, up to TopMargin + 107.
+            for (int i = LineaSiguiente; i < Remito.Lineas.Count(); i++)
             {
+                if (posY + (i + 1) * (int)FontHeight > (int)TopMargin + 107)
+                    break;
+                LineaSiguiente = i + 1;
                 IRemitoLinea remitoLinea = Remito.Lineas.ElementAt(i);
 
                 // Cantidad

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
+using MileLio.Commons.Interfaces;
 using MileLio.Example;
 using MileLio.Imprimibles;
 using Xunit;
@@ -67,6 +68,28 @@ namespace MileLio.Tests
             Assert.Contains("|2|MCAM-001 - Camisa", runs);
             Assert.Contains("|1|4PAN-002", runs);
             Assert.EndsWith("|VIA 1: ORIGINAL", runs);
+        }
+
+        // Rows that would run past the item area go on to a next page under the same header; the
+        // totals and copy label close the last page.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LongDocumentsGoOnToANextPage(bool factura)
+        {
+            var filas = Enumerable.Range(1, 30);
+            Factura conFilas = ShortFactura();
+            conFilas.LineasReales = filas.Select(n => (IFacturaLinea)new FacturaLinea { Cantidad = 1, Talle = "M", TextoLinea = "Q" + n, MonedaSimbolo = "$" }).ToList();
+            Remito remito = ShortRemito();
+            remito.Lineas = filas.Select(n => new RemitoLinea { Cantidad = 1, Talle = "M", CodigoSKU = "Q" + n, Producto = "x" }).ToList();
+            String ps = factura ? Factura(new ImpresionTalleto(), conFilas) : Remito(new ImpresionTalleto(), remito);
+
+            Assert.Contains("%%Pages: 2\n", ps);
+            String[] pages = ps.Split(new[] { "%%Page: " }, StringSplitOptions.None).Skip(1).Select(Runs).ToArray();
+            Assert.All(pages, page => Assert.StartsWith(factura ? "2190|FC|77|" : "------------X|RM|9|", page));
+            Assert.DoesNotContain("VIA", pages[0]);
+            Assert.EndsWith("|VIA 1: ORIGINAL", pages[1]);
+            Assert.Equal(filas, Regex.Matches(String.Join("|", pages), @"Q(\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)));
         }
 
         [Fact]
