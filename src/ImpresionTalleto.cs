@@ -247,6 +247,11 @@ namespace MileLio.Imprimibles
             TextoVia = textoVia;
             NumeroVia = numeroVia;
             LineaSiguiente = 0;
+            // The previous call's fonts and print document are released before they are replaced.
+            PrintFont8?.Dispose();
+            PrintFont9?.Dispose();
+            PrintFont10?.Dispose();
+            PrintDocument?.Dispose();
             // All text uses the "Draft Condensed" face. If that name is not installed on the
             // machine, System.Drawing substitutes another face, which changes glyph widths and the
             // spacing of the rows.
@@ -770,6 +775,11 @@ namespace MileLio.Imprimibles
             NumeroVia = numeroVia;
             LineaSiguiente = 0;
 
+            // The previous call's fonts and print document are released before they are replaced.
+            PrintFont8?.Dispose();
+            PrintFont9?.Dispose();
+            PrintFont10?.Dispose();
+            PrintDocument?.Dispose();
             PrintFont8 = new Font(DRAFT_CONDENSED_TYPE, 8, System.Drawing.FontStyle.Regular);
             PrintFont9 = new Font(DRAFT_CONDENSED_TYPE, 9, System.Drawing.FontStyle.Regular);
             PrintFont10 = new Font(DRAFT_CONDENSED_TYPE, 10, System.Drawing.FontStyle.Regular);
