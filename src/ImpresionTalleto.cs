@@ -284,7 +284,7 @@ namespace MileLio.Imprimibles
             // content methods use it as a row step in millimetres; measured earlier it would come
             // back in the default unit.
             FontHeight = PrintFont9.GetHeight(e.Graphics);
-            PirntFacturaHeader(e.Graphics);
+            PrintFacturaHeader(e.Graphics);
             PrintFacturaContent(e.Graphics);
             // Lines that did not fit go on the next page; the totals close the last one.
             e.HasMorePages = LineaSiguiente < Factura.LineasReales.Count;
@@ -292,7 +292,7 @@ namespace MileLio.Imprimibles
                 PrintFacturaFooter(e.Graphics);
         }
 
-        void PirntFacturaHeader(Graphics graphics)
+        void PrintFacturaHeader(Graphics graphics)
         {
             // RUT
             if (Factura.NumRegImpositivo.IsNullOrWhiteSpace())
@@ -799,14 +799,14 @@ namespace MileLio.Imprimibles
             // Same ordering as the invoice page: the unit switch before this line is what makes
             // FontHeight a millimetre value.
             FontHeight = PrintFont9.GetHeight(e.Graphics);
-            PirntRemitoHeader(e.Graphics);
+            PrintRemitoHeader(e.Graphics);
             PrintRemitoContent(e.Graphics);
             e.HasMorePages = LineaSiguiente < Remito.Lineas.Count();
             if (!e.HasMorePages)
                 PrintRemitoFooter(e.Graphics);
         }
 
-        void PirntRemitoHeader(Graphics graphics)
+        void PrintRemitoHeader(Graphics graphics)
         {
             // RUT
             bool ClienteRutIsNullOrWhiteSpace = Remito.ClienteRUT.IsNullOrWhiteSpace();
