@@ -26,24 +26,24 @@ namespace MileLio.Imprimibles
         // The line that starts the next page's item rows.
         int LineaSiguiente;
 
-        RectangleF _RectamgleRUT;
-        RectangleF _RectamgleCFinal;
-        RectangleF _RectamgleTipoDocumento;
-        RectangleF _RectamgleNumero;
-        RectangleF _RectamgleFecha;
-        RectangleF _RectamgleHora;
-        RectangleF _RectamgleHeaderNots1;
-        RectangleF _RectamgleHeaderNots2;
-        RectangleF _RectamgleHeaderNots3;
-        RectangleF _RectamgleObservaciones;
-        RectangleF _RectamgleObservacionesDesc;
-        RectangleF _RectamgleVia;
-        RectangleF _RectamgleTotalSubtotal;
-        RectangleF _RectamgleTotalDescuento;
-        RectangleF _RectamgleTotalNeto;
-        RectangleF _RectamgleTotalIVA;
-        RectangleF _RectamgleTotalRedondeo;
-        RectangleF _RectamgleTotalTotal;
+        RectangleF _RectangleRUT;
+        RectangleF _RectangleCFinal;
+        RectangleF _RectangleTipoDocumento;
+        RectangleF _RectangleNumero;
+        RectangleF _RectangleFecha;
+        RectangleF _RectangleHora;
+        RectangleF _RectangleHeaderNotas1;
+        RectangleF _RectangleHeaderNotas2;
+        RectangleF _RectangleHeaderNotas3;
+        RectangleF _RectangleObservaciones;
+        RectangleF _RectangleObservacionesDesc;
+        RectangleF _RectangleVia;
+        RectangleF _RectangleTotalSubtotal;
+        RectangleF _RectangleTotalDescuento;
+        RectangleF _RectangleTotalNeto;
+        RectangleF _RectangleTotalIVA;
+        RectangleF _RectangleTotalRedondeo;
+        RectangleF _RectangleTotalTotal;
 
         SolidBrush FontColor = new SolidBrush(Color.Black);
 
@@ -113,14 +113,14 @@ namespace MileLio.Imprimibles
             List<string> footer, long nroPos, ParametrosAccesoImpresora accesoAImpresora)
         {
             // RUT
-            _RectamgleRUT = new RectangleF(
+            _RectangleRUT = new RectangleF(
                 LeftMargin + 41,
                 TopMargin + 17,
                 60,
                 7
             );
             // C - F
-            _RectamgleCFinal = new RectangleF(
+            _RectangleCFinal = new RectangleF(
                 LeftMargin + 104,
                 TopMargin + 17,
                 10,
@@ -128,105 +128,105 @@ namespace MileLio.Imprimibles
             );
             // ||N|-|-|-|-|S||
             // 123-123123-123123
-            _RectamgleTipoDocumento = new RectangleF(
+            _RectangleTipoDocumento = new RectangleF(
                 LeftMargin + 115,
                 TopMargin + 17,
                 40,
                 7
             );
             // Numeración
-            _RectamgleNumero = new RectangleF(
+            _RectangleNumero = new RectangleF(
                 LeftMargin + 156,
                 TopMargin + 17,
                 18,
                 7
             );
             // Fecha
-            _RectamgleFecha = new RectangleF(
+            _RectangleFecha = new RectangleF(
                 LeftMargin + 137,
                 TopMargin + 32,
                 18,
                 7
             );
             // Hora
-            _RectamgleHora = new RectangleF(
+            _RectangleHora = new RectangleF(
                 LeftMargin + 156,
                 TopMargin + 32,
                 18,
                 7
             );
             // Header Notas1
-            _RectamgleHeaderNots1 = new RectangleF(
+            _RectangleHeaderNotas1 = new RectangleF(
                 LeftMargin + 4,
                 TopMargin + 27,
                 31,
                 12
             );
             // Header Notas2
-            _RectamgleHeaderNots2 = new RectangleF(
+            _RectangleHeaderNotas2 = new RectangleF(
                 LeftMargin + 35,
                 TopMargin + 27,
                 37,
                 12
             );
             // Header Notas3
-            _RectamgleHeaderNots3 = new RectangleF(
+            _RectangleHeaderNotas3 = new RectangleF(
                 LeftMargin + 74,
                 TopMargin + 27,
                 58,
                 12
             );
             // Observaciones
-            _RectamgleObservaciones = new RectangleF(
+            _RectangleObservaciones = new RectangleF(
                 LeftMargin + 68.46f,
                 TopMargin + 115,
                 68.54f,
                 16.23f
             );
 
-            _RectamgleObservacionesDesc = new RectangleF(
+            _RectangleObservacionesDesc = new RectangleF(
                 LeftMargin + 68.46f,
                 TopMargin + 107,
                 68.54f,
                 4.51f
             );
             // Total Subtotal
-            _RectamgleTotalSubtotal = new RectangleF(
+            _RectangleTotalSubtotal = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 115,
                 20,
                 4
             );
             // Total Descuento
-            _RectamgleTotalDescuento = new RectangleF(
+            _RectangleTotalDescuento = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 119.5f,
                 20,
                 4
             );
             // Total Neto
-            _RectamgleTotalNeto = new RectangleF(
+            _RectangleTotalNeto = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 124,
                 20,
                 4
             );
             // Total IVA
-            _RectamgleTotalIVA = new RectangleF(
+            _RectangleTotalIVA = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 128,
                 20,
                 4
             );
             // Total Redondeo
-            _RectamgleTotalRedondeo = new RectangleF(
+            _RectangleTotalRedondeo = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 132.5f,
                 20,
                 4
             );
             // Total Final
-            _RectamgleTotalTotal = new RectangleF(
+            _RectangleTotalTotal = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 137,
                 20,
@@ -234,7 +234,7 @@ namespace MileLio.Imprimibles
             );
 
             // VIAS
-            _RectamgleVia = new RectangleF(
+            _RectangleVia = new RectangleF(
                 LeftMargin + 135,
                 TopMargin + 141,
                 90,
@@ -297,26 +297,26 @@ namespace MileLio.Imprimibles
             // RUT
             if (Factura.NumRegImpositivo.IsNullOrWhiteSpace())
             {
-                graphics.DrawString("--------------------------", PrintFont10, FontColor, _RectamgleRUT,
+                graphics.DrawString("--------------------------", PrintFont10, FontColor, _RectangleRUT,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Center
                     });
 
-                graphics.DrawString("X", PrintFont10, FontColor, _RectamgleCFinal,
+                graphics.DrawString("X", PrintFont10, FontColor, _RectangleCFinal,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Center
                     });
             }
             else
-                graphics.DrawString(Factura.NumRegImpositivo, PrintFont10, FontColor, _RectamgleRUT,
+                graphics.DrawString(Factura.NumRegImpositivo, PrintFont10, FontColor, _RectangleRUT,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Center
                     });
             // Tipo de Documento
-            graphics.DrawString(Factura.TipoDocumentoNombre, PrintFont10, FontColor, _RectamgleTipoDocumento,
+            graphics.DrawString(Factura.TipoDocumentoNombre, PrintFont10, FontColor, _RectangleTipoDocumento,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -325,7 +325,7 @@ namespace MileLio.Imprimibles
             // serie + numero
             graphics.DrawString(
                 Factura.SerieYNroInterno,
-                PrintFont10, FontColor, _RectamgleNumero,
+                PrintFont10, FontColor, _RectangleNumero,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -333,7 +333,7 @@ namespace MileLio.Imprimibles
             // fecha
             graphics.DrawString(
                 StringUtils.FormatString("{0:dd/MM/yy}", Factura.FechaDocumento),
-                PrintFont10, FontColor, _RectamgleFecha,
+                PrintFont10, FontColor, _RectangleFecha,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -341,7 +341,7 @@ namespace MileLio.Imprimibles
             // hora
             graphics.DrawString(
                 StringUtils.FormatString("{0:HH:mm}", Factura.FechaDocumento),
-                PrintFont10, FontColor, _RectamgleHora,
+                PrintFont10, FontColor, _RectangleHora,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -352,7 +352,7 @@ namespace MileLio.Imprimibles
                 "Vendedor: {0}\nID: {1}",
                 Factura.VendedorNombreUsuario,
                 Factura.Referencia), 
-                PrintFont8, FontColor, _RectamgleHeaderNots1,
+                PrintFont8, FontColor, _RectangleHeaderNotas1,
                 new StringFormat()
                 {
                     LineAlignment = StringAlignment.Center
@@ -362,7 +362,7 @@ namespace MileLio.Imprimibles
                 "Forma Pago: {0}\nMoneda: {1}", 
                 Factura.FormaPago, 
                 Factura.MonedaNombre), 
-                PrintFont8, FontColor, _RectamgleHeaderNots2,
+                PrintFont8, FontColor, _RectangleHeaderNotas2,
                 new StringFormat()
                 {
                     LineAlignment = StringAlignment.Center
@@ -375,7 +375,7 @@ namespace MileLio.Imprimibles
                     "Cliente: {0}\nDirección: {1}",
                     Factura.ClienteString,
                     Factura.Direccion),
-                    PrintFont8, FontColor, _RectamgleHeaderNots3,
+                    PrintFont8, FontColor, _RectangleHeaderNotas3,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -385,7 +385,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(StringUtils.FormatString(
                     "Cliente: {0}",
                     Factura.ClienteString),
-                    PrintFont8, FontColor, _RectamgleHeaderNots3,
+                    PrintFont8, FontColor, _RectangleHeaderNotas3,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -395,7 +395,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(StringUtils.FormatString(
                     "Dirección: {0}",
                     Factura.Direccion),
-                    PrintFont8, FontColor, _RectamgleHeaderNots3,
+                    PrintFont8, FontColor, _RectangleHeaderNotas3,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -431,7 +431,7 @@ namespace MileLio.Imprimibles
 
             // Observaciones
             graphics.DrawString(
-                obs, PrintFont9, FontColor, _RectamgleObservaciones,
+                obs, PrintFont9, FontColor, _RectangleObservaciones,
                 new StringFormat()
                 {
                     LineAlignment = StringAlignment.Center
@@ -444,7 +444,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(
                     StringUtils.FormatString("Total Descuentos IVA inc: {0} {1:0,0.00}", 
                     Factura.MonedaSimbolo, Factura.TotalDescuentos),
-                    PrintFont9, FontColor, _RectamgleObservacionesDesc,
+                    PrintFont9, FontColor, _RectangleObservacionesDesc,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Far,
@@ -456,7 +456,7 @@ namespace MileLio.Imprimibles
             graphics.DrawString(
                 StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.Monto),
                 PrintFont9, FontColor,
-                _RectamgleTotalSubtotal,
+                _RectangleTotalSubtotal,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Far
@@ -467,7 +467,7 @@ namespace MileLio.Imprimibles
             if ((Factura.HasValeAutoGenerado || Factura.HasMedioPagoVale) && Factura.DescuentoTotalPorcentaje > 0)
                 graphics.DrawString(
                     StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.Monto - Factura.TotalNeto),
-                    PrintFont9, FontColor, _RectamgleTotalDescuento,
+                    PrintFont9, FontColor, _RectangleTotalDescuento,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Far
@@ -477,7 +477,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(
                     StringUtils.FormatString("{0:0,0.00} %",
                     Factura.DescuentoTotalPorcentaje),
-                    PrintFont9, FontColor, _RectamgleTotalDescuento,
+                    PrintFont9, FontColor, _RectangleTotalDescuento,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Far
@@ -487,7 +487,7 @@ namespace MileLio.Imprimibles
             // Total Neto
             graphics.DrawString(
                  StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.TotalNeto),
-                PrintFont9, FontColor, _RectamgleTotalNeto,
+                PrintFont9, FontColor, _RectangleTotalNeto,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Far
@@ -497,7 +497,7 @@ namespace MileLio.Imprimibles
             // Total IVA
             graphics.DrawString(
                 StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.TotalImpuestos),
-                PrintFont9, FontColor, _RectamgleTotalIVA,
+                PrintFont9, FontColor, _RectangleTotalIVA,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Far
@@ -507,7 +507,7 @@ namespace MileLio.Imprimibles
             // Total Redondeo
             graphics.DrawString(
                 StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.Redondeo),
-                PrintFont9, FontColor, _RectamgleTotalRedondeo,
+                PrintFont9, FontColor, _RectangleTotalRedondeo,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Far
@@ -517,7 +517,7 @@ namespace MileLio.Imprimibles
             // Total Final
             graphics.DrawString(
                 StringUtils.FormatString("{0} {1:0,0.00}", Factura.MonedaSimbolo, Factura.TotalFinalIVAIncl),
-                PrintFont9, FontColor, _RectamgleTotalTotal,
+                PrintFont9, FontColor, _RectangleTotalTotal,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Far
@@ -527,7 +527,7 @@ namespace MileLio.Imprimibles
             // VIAS
             graphics.DrawString(
                 StringUtils.FormatString("VIA {0}: {1}", NumeroVia, TextoVia),
-                PrintFont8, FontColor, _RectamgleVia,
+                PrintFont8, FontColor, _RectangleVia,
                 new StringFormat(StringFormatFlags.NoClip)
                 );
         }
@@ -640,14 +640,14 @@ namespace MileLio.Imprimibles
         public override void PrintRemito(IRemito remito, int numeroVia, string textoVia, ParametrosAccesoImpresora accesoAImpresora)
         {
             // RUT
-            _RectamgleRUT = new RectangleF(
+            _RectangleRUT = new RectangleF(
                 LeftMargin + 41,
                 TopMargin + 17,
                 60,
                 7
             );
             // C - F
-            _RectamgleCFinal = new RectangleF(
+            _RectangleCFinal = new RectangleF(
                 LeftMargin + 104,
                 TopMargin + 17,
                 10,
@@ -655,105 +655,105 @@ namespace MileLio.Imprimibles
             );
             // ||N|-|-|-|-|S||
             // 123-123123-123123
-            _RectamgleTipoDocumento = new RectangleF(
+            _RectangleTipoDocumento = new RectangleF(
                 LeftMargin + 115,
                 TopMargin + 17,
                 40,
                 7
             );
             // Numeración
-            _RectamgleNumero = new RectangleF(
+            _RectangleNumero = new RectangleF(
                 LeftMargin + 156,
                 TopMargin + 17,
                 18,
                 7
             );
             // Fecha
-            _RectamgleFecha = new RectangleF(
+            _RectangleFecha = new RectangleF(
                 LeftMargin + 137,
                 TopMargin + 32,
                 18,
                 7
             );
             // Hora
-            _RectamgleHora = new RectangleF(
+            _RectangleHora = new RectangleF(
                 LeftMargin + 156,
                 TopMargin + 32,
                 18,
                 7
             );
             // Header Notas1
-            _RectamgleHeaderNots1 = new RectangleF(
+            _RectangleHeaderNotas1 = new RectangleF(
                 LeftMargin + 4,
                 TopMargin + 27,
                 41,
                 12
             );
             // Header Notas2
-            _RectamgleHeaderNots2 = new RectangleF(
+            _RectangleHeaderNotas2 = new RectangleF(
                 LeftMargin + 45,
                 TopMargin + 27,
                 47,
                 12
             );
             // Header Notas3
-            _RectamgleHeaderNots3 = new RectangleF(
+            _RectangleHeaderNotas3 = new RectangleF(
                 LeftMargin + 89,
                 TopMargin + 27,
                 38,
                 12
             );
             // Observaciones
-            _RectamgleObservaciones = new RectangleF(
+            _RectangleObservaciones = new RectangleF(
                 LeftMargin + 68.46f,
                 TopMargin + 115,
                 68.54f,
                 16.23f
             );
 
-            _RectamgleObservacionesDesc = new RectangleF(
+            _RectangleObservacionesDesc = new RectangleF(
                 LeftMargin + 68.46f,
                 TopMargin + 107,
                 68.54f,
                 4.51f
             );
             // Total Subtotal
-            _RectamgleTotalSubtotal = new RectangleF(
+            _RectangleTotalSubtotal = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 115,
                 20,
                 4
             );
             // Total Descuento
-            _RectamgleTotalDescuento = new RectangleF(
+            _RectangleTotalDescuento = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 119.5f,
                 20,
                 4
             );
             // Total Neto
-            _RectamgleTotalNeto = new RectangleF(
+            _RectangleTotalNeto = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 124,
                 20,
                 4
             );
             // Total IVA
-            _RectamgleTotalIVA = new RectangleF(
+            _RectangleTotalIVA = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 128,
                 20,
                 4
             );
             // Total Redondeo
-            _RectamgleTotalRedondeo = new RectangleF(
+            _RectangleTotalRedondeo = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 132.5f,
                 20,
                 4
             );
             // Total Final
-            _RectamgleTotalTotal = new RectangleF(
+            _RectangleTotalTotal = new RectangleF(
                 LeftMargin + 154,
                 TopMargin + 137,
                 20,
@@ -761,7 +761,7 @@ namespace MileLio.Imprimibles
             );
 
             // VIAS
-            _RectamgleVia = new RectangleF(
+            _RectangleVia = new RectangleF(
                 LeftMargin + 135,
                 TopMargin + 141,
                 90,
@@ -815,13 +815,13 @@ namespace MileLio.Imprimibles
             // the destination branch has a RUT, the same as for an invoice with no tax ID.
             if (ClienteRutIsNullOrWhiteSpace && SucursalDestinoRUTIsNullOrWhiteSpace)
             {
-                graphics.DrawString("--------------------------", PrintFont10, FontColor, _RectamgleRUT,
+                graphics.DrawString("--------------------------", PrintFont10, FontColor, _RectangleRUT,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Center
                     });
 
-                graphics.DrawString("X", PrintFont10, FontColor, _RectamgleCFinal,
+                graphics.DrawString("X", PrintFont10, FontColor, _RectangleCFinal,
                     new StringFormat(StringFormatFlags.NoClip)
                     {
                         Alignment = StringAlignment.Center
@@ -829,23 +829,23 @@ namespace MileLio.Imprimibles
             }
             else
             {
-                // When both RUTs are present, both are drawn into the same _RectamgleRUT, so the
+                // When both RUTs are present, both are drawn into the same _RectangleRUT, so the
                 // destination branch RUT prints over the client RUT.
                 if (!ClienteRutIsNullOrWhiteSpace)
-                    graphics.DrawString(Remito.ClienteRUT, PrintFont10, FontColor, _RectamgleRUT,
+                    graphics.DrawString(Remito.ClienteRUT, PrintFont10, FontColor, _RectangleRUT,
                         new StringFormat(StringFormatFlags.NoClip)
                         {
                             Alignment = StringAlignment.Center
                         });
                 if (!SucursalDestinoRUTIsNullOrWhiteSpace)
-                    graphics.DrawString(Remito.SucursalDestinoRUT, PrintFont10, FontColor, _RectamgleRUT,
+                    graphics.DrawString(Remito.SucursalDestinoRUT, PrintFont10, FontColor, _RectangleRUT,
                         new StringFormat(StringFormatFlags.NoClip)
                         {
                             Alignment = StringAlignment.Center
                         });
             }
             // Tipo de Documento
-            graphics.DrawString(Remito.TipoDocumentoNombre, PrintFont10, FontColor, _RectamgleTipoDocumento,
+            graphics.DrawString(Remito.TipoDocumentoNombre, PrintFont10, FontColor, _RectangleTipoDocumento,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -854,7 +854,7 @@ namespace MileLio.Imprimibles
             // serie + numero
             graphics.DrawString(
                 Remito.SerieYNroInterno,
-                PrintFont10, FontColor, _RectamgleNumero,
+                PrintFont10, FontColor, _RectangleNumero,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -862,7 +862,7 @@ namespace MileLio.Imprimibles
             // fecha
             graphics.DrawString(
                 StringUtils.FormatString("{0:dd/MM/yy}", Remito.FechaDocumento),
-                PrintFont10, FontColor, _RectamgleFecha,
+                PrintFont10, FontColor, _RectangleFecha,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -870,7 +870,7 @@ namespace MileLio.Imprimibles
             // hora
             graphics.DrawString(
                 StringUtils.FormatString("{0:HH:mm}", Remito.FechaDocumento),
-                PrintFont10, FontColor, _RectamgleHora,
+                PrintFont10, FontColor, _RectangleHora,
                 new StringFormat(StringFormatFlags.NoClip)
                 {
                     Alignment = StringAlignment.Center
@@ -885,7 +885,7 @@ namespace MileLio.Imprimibles
                     "{0}\n{1}",
                     Remito.ClienteNombre,
                     Remito.ClienteEmpresa),
-                    PrintFont8, FontColor, _RectamgleHeaderNots1,
+                    PrintFont8, FontColor, _RectangleHeaderNotas1,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -898,7 +898,7 @@ namespace MileLio.Imprimibles
                     "{0}\n{1}",
                     Remito.DepositoDestino,
                     Remito.SucursalDestino),
-                    PrintFont8, FontColor, _RectamgleHeaderNots1,
+                    PrintFont8, FontColor, _RectangleHeaderNotas1,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -910,7 +910,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(StringUtils.FormatString(
                     "{0}",
                     Remito.Direccion),
-                    PrintFont8, FontColor, _RectamgleHeaderNots2,
+                    PrintFont8, FontColor, _RectangleHeaderNotas2,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -920,7 +920,7 @@ namespace MileLio.Imprimibles
                 graphics.DrawString(StringUtils.FormatString(
                     "Pedido: {0}",
                     Remito.PedidoSerieYNroInterno),
-                    PrintFont8, FontColor, _RectamgleHeaderNots3,
+                    PrintFont8, FontColor, _RectangleHeaderNotas3,
                     new StringFormat()
                     {
                         LineAlignment = StringAlignment.Center
@@ -948,7 +948,7 @@ namespace MileLio.Imprimibles
 
             // Observaciones
             graphics.DrawString(
-                obs, PrintFont9, FontColor, _RectamgleObservaciones,
+                obs, PrintFont9, FontColor, _RectangleObservaciones,
                 new StringFormat()
                 {
                     LineAlignment = StringAlignment.Center
@@ -958,7 +958,7 @@ namespace MileLio.Imprimibles
             // VIAS
             graphics.DrawString(
                 StringUtils.FormatString("VIA {0}: {1}", NumeroVia, TextoVia),
-                PrintFont8, FontColor, _RectamgleVia,
+                PrintFont8, FontColor, _RectangleVia,
                 new StringFormat(StringFormatFlags.NoClip)
             );
         }
