@@ -323,7 +323,7 @@ namespace MileLio.Imprimibles
         /// </summary>
         private static void PrintReimpresion(String printerName)
         {
-            RawPrinterHelper.SendStringToPrinter(printerName, RawPrinterHelper.IMPERSION_CENTRADO);
+            RawPrinterHelper.SendStringToPrinter(printerName, RawPrinterHelper.IMPRESION_CENTRADO);
             RawPrinterHelper.SendStringToPrinter(printerName, RawPrinterHelper.FUENTE_NEGRITA_DOBLE_ALTO);
             RawPrinterHelper.SendLineToPrinter(printerName, "REIMPRESION");
             RawPrinterHelper.SendStringToPrinter(printerName, RawPrinterHelper.FUENTE_NORMAL);

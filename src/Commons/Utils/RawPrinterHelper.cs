@@ -19,7 +19,7 @@ namespace MileLio.Commons.Utils
         public const String FUENTE_NEGRITA = "\u001BE\u0001";
         public const String FUENTE_NEGRITA_DOBLE_ALTO = "\u001B!\u0018";
         public const String FUENTE_NORMAL = "\u001B!\u0000";
-        public const String IMPERSION_CENTRADO = "\u001Ba\u0001";
+        public const String IMPRESION_CENTRADO = "\u001Ba\u0001";
         public const String IMPRESION_IZQUIERDA = "\u001Ba\u0000";
 
         const byte ESC = 0x1B;
