@@ -92,7 +92,7 @@ namespace MileLio.Imprimibles
                 {
                     // Blank values are skipped, so an empty setting keeps the margin it had
                     // before. Values that do not parse as integers are skipped as well.
-                    if (item.Item2 == null || item.Item2.ToString().IsNullOrWhiteSpace())
+                    if (item.Item2 == null || item.Item2.IsNullOrWhiteSpace())
                         continue;
 
                     if (item.Item1 == "TopMargin" && int.TryParse(item.Item2, out i))
